@@ -981,6 +981,14 @@ namespace numberEditors
         Combo
     }
 
+    public enum BaseNumber
+    {
+        Binary,
+        Octet,
+        Decimal,
+        Hexadecimal
+    }
+
     /// <summary>
     /// Display settings for one base. The editor reads numerals and allowedDigits directly and
     /// redraws when one of these properties raises PropertyChanged.
