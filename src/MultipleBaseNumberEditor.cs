@@ -469,13 +469,11 @@ namespace numberEditors
 
         private bool take(Int64 change)
         {
-			// Worked out from the value held before validation. If validation below changes
-			// number, the step still starts from the old value.
-			Int64 valueResult = number + change;
-
 			// be sure the text is validated
 			if (!validated)
 				txtHexa_Validating(this, new System.ComponentModel.CancelEventArgs());
+
+			Int64 valueResult = number + change;
 
 			// An empty field takes no step. It only commits the current number, which is Minimum
 			// after the field was cleared.

@@ -208,6 +208,44 @@ namespace numberEditors.Tests
         }
 
         [Fact]
+        public void KeysStepFromTheTypedTextWithinTheLimits()
+        {
+            editor.Maximum = 1000;
+            editor.Minimum = 2;
+            form.Show();
+
+            box.Text = "5";
+            Assert.True(down(Keys.Up).Handled);
+            Assert.Equal(6, editor.Value);
+            box.Text = "995";
+            down(Keys.PageUp);
+            Assert.Equal(1000, editor.Value);
+            box.Text = "15";
+            down(Keys.PageDown);
+            down(Keys.Down);
+            Assert.Equal(4, editor.Value);
+            down(Keys.PageDown);
+            Assert.Equal(2, editor.Value);
+
+            down(Keys.Control | Keys.PageUp);
+            Assert.Equal(1000, editor.Value);
+            down(Keys.Control | Keys.PageDown);
+            Assert.Equal(2, editor.Value);
+
+            box.Text = "30";
+            down(Keys.Control | Keys.PageUp);
+            box.Text = "";
+            down(Keys.Up);
+            Assert.Equal(2, editor.Value);
+            Assert.Equal("2", editor.Text);
+
+            editor.ReadOnly = true;
+            box.Text = "9";
+            Assert.False(down(Keys.Up).Handled);
+            Assert.Equal(2, editor.Value);
+        }
+
+        [Fact]
         public void LimitsHoldTheValue()
         {
             editor.Minimum = -1;
