@@ -376,9 +376,9 @@ namespace numberEditors
             updateText();
         }
 
-        protected override void OnGotFocus(EventArgs e)
+        protected override void OnEnter(EventArgs e)
         {
-            base.OnGotFocus(e);
+            base.OnEnter(e);
             if (AutoSelectText)
                 txtNumber.SelectAll();
         }

@@ -323,6 +323,26 @@ namespace numberEditors.Tests
         }
 
         [Fact]
+        public void FocusSelectsTheText()
+        {
+            Button other = new Button();
+            form.Controls.Add(other);
+            editor.Value = 77;
+            form.Show();
+
+            other.Focus();
+            box.Select(0, 0);
+            editor.Focus();
+            Assert.Equal(2, box.SelectionLength);
+
+            other.Focus();
+            box.Select(0, 0);
+            editor.AutoSelectText = false;
+            editor.Focus();
+            Assert.Equal(0, box.SelectionLength);
+        }
+
+        [Fact]
         public void PropertiesPassToTheInnerControls()
         {
             form.Show();
