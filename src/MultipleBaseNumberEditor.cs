@@ -167,10 +167,9 @@ namespace numberEditors
                     maximum = value;
                     // Digit count each base needs to show Maximum, used for padding and for the
                     // key-press length limit. For example Maximum 100 gives 7 binary, 3 octal, 3
-                    // decimal and 2 hex digits. Minimum and Maximum are never negative, so the
-                    // logarithm always has an argument of at least one.
+                    // decimal and 2 hex digits: the length of Maximum written in that base.
                     foreach (BaseNumberSettings c in settings)
-                        c.numerals = (int)Math.Ceiling(Math.Log10(maximum + 1) / Math.Log10(c.Value));
+                        c.numerals = Convert.ToString(maximum, c.Value).Length;
                     // Value clamps by itself. The extra updateText call only redraws the text
                     // again.
                     if (number > maximum)

@@ -279,6 +279,14 @@ namespace numberEditors.Tests
             Assert.Equal("0000101", editor.Text);
             editor.Base = BaseNumber.Hexadecimal;
             Assert.Equal("05", editor.Text);
+
+            editor.Maximum = 511;
+            editor.ConfigOctal.PadLeft = true;
+            editor.Base = BaseNumber.Octet;
+            editor.Value = 511;
+            Assert.Equal("777", editor.Text);
+            editor.Value = 8;
+            Assert.Equal("010", editor.Text);
         }
 
         [Fact]
