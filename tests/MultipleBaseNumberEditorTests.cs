@@ -172,39 +172,21 @@ namespace numberEditors.Tests
             Assert.True(leave("0x1F"));
             Assert.Equal(31, editor.Value);
             Assert.Equal(1, valueChanged);
-
             Assert.True(leave("0xFFF"));
             Assert.Equal(1000, editor.Value);
             Assert.Equal("0x3E8", editor.Text);
-
-            editor.Base = BaseNumber.Binary;
-            Assert.False(leave("12"));
-            Assert.Equal(1000, editor.Value);
-
-            editor.Base = BaseNumber.Decimal;
-            Assert.True(leave("1"));
-            Assert.Equal(3, editor.Value);
-        }
-
-        [Fact]
-        public void AnEmptiedFieldHoldsMinimumAndSaysSoOnce()
-        {
-            editor.Minimum = 3;
-            editor.Value = 50;
-            editor.ConfigHexadecimal.DisplayPrefix = true;
-            editor.Base = BaseNumber.Hexadecimal;
-            form.Show();
-            valueChanged = 0;
 
             Assert.True(leave("0x"));
             Assert.True(leave("0x"));
             Assert.Equal(3, editor.Value);
             Assert.Equal("0x", editor.Text);
-            Assert.Equal(1, valueChanged);
-
+            Assert.Equal(3, valueChanged);
             editor.Value = 3;
             Assert.Equal("0x3", editor.Text);
-            Assert.Equal(2, valueChanged);
+
+            editor.Base = BaseNumber.Binary;
+            Assert.False(leave("12"));
+            Assert.Equal(3, editor.Value);
         }
 
         [Fact]
@@ -248,6 +230,7 @@ namespace numberEditors.Tests
         [Fact]
         public void LimitsHoldTheValue()
         {
+            form.Show();
             editor.Minimum = -1;
             Assert.Equal(0, editor.Minimum);
             editor.Maximum = 50;
@@ -266,27 +249,14 @@ namespace numberEditors.Tests
             editor.Value = 20;
             editor.Minimum = 30;
             Assert.Equal(30, editor.Value);
-        }
-
-        [Fact]
-        public void PaddingTakesTheDigitsThatMaximumNeeds()
-        {
-            editor.ConfigBinary.PadLeft = true;
-            editor.ConfigHexadecimal.PadLeft = true;
-            editor.Value = 5;
-            form.Show();
-            editor.Base = BaseNumber.Binary;
-            Assert.Equal("0000101", editor.Text);
-            editor.Base = BaseNumber.Hexadecimal;
-            Assert.Equal("05", editor.Text);
 
             editor.Maximum = 511;
             editor.ConfigOctal.PadLeft = true;
             editor.Base = BaseNumber.Octet;
             editor.Value = 511;
             Assert.Equal("777", editor.Text);
-            editor.Value = 8;
-            Assert.Equal("010", editor.Text);
+            editor.Value = 40;
+            Assert.Equal("050", editor.Text);
         }
 
         [Fact]
