@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using numberEditors;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
