@@ -640,7 +640,7 @@ namespace numberEditors
                 if (txt.StartsWith(settings[baseNumberIndex].Prefix))
                     txt = txt.Replace(settings[baseNumberIndex].Prefix, "");
             }
-            if (settings[baseNumberIndex].DisplaySuffix)
+            if (settings[baseNumberIndex].DisplaySuffix && !string.IsNullOrEmpty(settings[baseNumberIndex].Suffix))
             {
                 if (txt.EndsWith(settings[baseNumberIndex].Suffix))
                     txt = txt.Replace(settings[baseNumberIndex].Suffix, "");
@@ -1039,7 +1039,7 @@ namespace numberEditors
         }
 
         [Browsable(true),
-        DefaultValue(true),
+        DefaultValue(false),
         Category("Appearance"),
         Description("Gets or sets if the prefix should be displayed. Is alway false if there is no preffix.")]
         public bool DisplayPrefix
@@ -1070,7 +1070,7 @@ namespace numberEditors
         }
 
         [Browsable(true),
-        DefaultValue(true),
+        DefaultValue(false),
         Category("Appearance"),
         Description("Gets or sets if the prefix should be displayed.")]
         public bool DisplaySuffix

@@ -164,6 +164,7 @@ namespace numberEditors.Tests
             editor.Maximum = 1000;
             editor.Minimum = 3;
             editor.ConfigHexadecimal.DisplayPrefix = true;
+            editor.ConfigHexadecimal.DisplaySuffix = true;
             editor.Base = BaseNumber.Hexadecimal;
             form.Show();
             valueChanged = 0;
