@@ -470,7 +470,7 @@ namespace numberEditors
         {
 			// be sure the text is validated
 			if (!validated)
-				txtHexa_Validating(this, new System.ComponentModel.CancelEventArgs());
+				txtNumber_Validating(this, new System.ComponentModel.CancelEventArgs());
 
 			Int64 valueResult = number + change;
 
@@ -504,7 +504,7 @@ namespace numberEditors
 
         #region Events handling
 
-        private void btnHexa_Click(object sender, EventArgs e)
+        private void btnBase_Click(object sender, EventArgs e)
         {
             // Each click steps to the next base in the order Bin, Oct, Dec, Hex and then back to
             // Bin.
@@ -525,7 +525,7 @@ namespace numberEditors
             }
         }
 
-        private void txtHexa_KeyPress(object sender, KeyPressEventArgs e)
+        private void txtNumber_KeyPress(object sender, KeyPressEventArgs e)
         {
             bool l = true;
             int prefixLength = 0, suffixLength = 0;
@@ -573,7 +573,7 @@ namespace numberEditors
             base.OnKeyPress(e);
         }
 
-        private void txtHexa_KeyDown(object sender, KeyEventArgs e)
+        private void txtNumber_KeyDown(object sender, KeyEventArgs e)
         {
             // In read-only mode no key steps the value and OnKeyDown is not raised either.
             if (!ReadOnly)
@@ -626,7 +626,7 @@ namespace numberEditors
             base.OnKeyDown(e);
         }
 
-        private void txtHexa_Validating(object sender, System.ComponentModel.CancelEventArgs e)
+        private void txtNumber_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
             long l;
             string txt = txtNumber.Text;
@@ -750,7 +750,7 @@ namespace numberEditors
             return b;
         }
 
-        private void txtHexa_TextChanged(object sender, EventArgs e)
+        private void txtNumber_TextChanged(object sender, EventArgs e)
         {
             validated = false;
             // In padded mode every edit is parsed and redrawn at once, so the field keeps its
@@ -758,7 +758,7 @@ namespace numberEditors
             if (!updating && settings[baseNumberIndex].PadLeft)
             {
                 updating = true;
-                txtHexa_Validating(this, new System.ComponentModel.CancelEventArgs());
+                txtNumber_Validating(this, new System.ComponentModel.CancelEventArgs());
                 updateText();
                 updating = false;
             }
@@ -903,10 +903,10 @@ namespace numberEditors
             this.txtNumber.Name = "txtNumber";
             this.txtNumber.Size = new System.Drawing.Size(86, 20);
             this.txtNumber.TabIndex = 0;
-            this.txtNumber.TextChanged += new System.EventHandler(this.txtHexa_TextChanged);
-            this.txtNumber.KeyDown += new System.Windows.Forms.KeyEventHandler(this.txtHexa_KeyDown);
-            this.txtNumber.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtHexa_KeyPress);
-            this.txtNumber.Validating += new System.ComponentModel.CancelEventHandler(this.txtHexa_Validating);
+            this.txtNumber.TextChanged += new System.EventHandler(this.txtNumber_TextChanged);
+            this.txtNumber.KeyDown += new System.Windows.Forms.KeyEventHandler(this.txtNumber_KeyDown);
+            this.txtNumber.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtNumber_KeyPress);
+            this.txtNumber.Validating += new System.ComponentModel.CancelEventHandler(this.txtNumber_Validating);
             // 
             // btnBase
             // 
@@ -917,7 +917,7 @@ namespace numberEditors
             this.btnBase.TabIndex = 1;
             this.btnBase.UseVisualStyleBackColor = true;
             this.btnBase.Visible = false;
-            this.btnBase.Click += new System.EventHandler(this.btnHexa_Click);
+            this.btnBase.Click += new System.EventHandler(this.btnBase_Click);
             // 
             // panelNumber
             // 
