@@ -422,7 +422,7 @@ namespace numberEditors
             }
             else
             {
-                string format2D;
+                string txt;
 
                 // The caret position is saved and put back so that redrawing the text after each
                 // keystroke does not move it to the start.
@@ -431,20 +431,20 @@ namespace numberEditors
                 // Convert.ToString with radix 2, 8 or 16 gives the two's-complement bit pattern
                 // for negative numbers. Here values are never negative because the limits keep
                 // them at zero or above.
-                format2D = Convert.ToString(number, settings[baseNumberIndex].Value);
+                txt = Convert.ToString(number, settings[baseNumberIndex].Value);
                 if (settings[baseNumberIndex].PadLeft)
-                    format2D = format2D.PadLeft(settings[baseNumberIndex].numerals, padLeftChar);
+                    txt = txt.PadLeft(settings[baseNumberIndex].numerals, padLeftChar);
 
                 // Convert gives lower-case hex letters. The display always shows upper case.
                 if (baseNumber == BaseNumber.Hexadecimal)
-                    format2D = format2D.ToUpper();
+                    txt = txt.ToUpper();
 
                 if (settings[baseNumberIndex].DisplayPrefix)
-                    format2D = settings[baseNumberIndex].Prefix + format2D;
+                    txt = settings[baseNumberIndex].Prefix + txt;
                 if (settings[baseNumberIndex].DisplaySuffix)
-                    format2D = format2D + settings[baseNumberIndex].Suffix;
+                    txt = txt + settings[baseNumberIndex].Suffix;
 
-                txtNumber.Text = format2D;
+                txtNumber.Text = txt;
 
                 txtNumber.SelectionStart = position;
             }
@@ -527,7 +527,7 @@ namespace numberEditors
 
         private void txtNumber_KeyPress(object sender, KeyPressEventArgs e)
         {
-            bool l = true;
+            bool full = true;
             int prefixLength = 0, suffixLength = 0;
 
             // Characters other than control characters that are not digits of the current base are
@@ -542,7 +542,7 @@ namespace numberEditors
 
             // True when the digits, not counting prefix and suffix, already fill the width needed
             // for Maximum, so typing one more digit would add to the length.
-            l = (txtNumber.TextLength - (prefixLength + suffixLength) >= settings[baseNumberIndex].numerals);
+            full = (txtNumber.TextLength - (prefixLength + suffixLength) >= settings[baseNumberIndex].numerals);
 
             if (!e.Handled && (e.KeyChar != '\0'))
             {
@@ -557,12 +557,12 @@ namespace numberEditors
             }
 
             if (!Char.IsControl(e.KeyChar)
-                && (l || settings[baseNumberIndex].PadLeft)
+                && (full || settings[baseNumberIndex].PadLeft)
                 && (txtNumber.SelectionLength <= 0))
             {
                 // Setting the char to zero makes the text box drop the keystroke. It happens when
                 // the field is full (or padded) and nothing is selected to overwrite.
-                e.KeyChar = (char)0;
+                e.KeyChar = '\0';
             }
 
             OnKeyPress(e);
@@ -675,7 +675,7 @@ namespace numberEditors
                             e.Cancel = true;
                         break;
                     case BaseNumber.Octet:
-                        if (tryParseOctet(txt, out l))
+                        if (tryParseOctal(txt, out l))
                         {
                             Value = l;
                         }
@@ -734,7 +734,7 @@ namespace numberEditors
             return b;
         }
 
-        private static bool tryParseOctet(string value, out Int64 result)
+        private static bool tryParseOctal(string value, out Int64 result)
         {
             result = 0;
             bool b = true;
